@@ -29,7 +29,7 @@ namespace IxveRex
 
 
 		//----------------------------------------------------------
-		private string m_sPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\";
+		private string m_sPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + Path.DirectorySeparatorChar;
 		private string m_sFileName;
 
 		public string m_sCommURL;
@@ -54,7 +54,7 @@ namespace IxveRex
 
 		public bool m_bReturnImageByteArrayToCaller = false;
 		public byte[] m_oImageByteArray = null;
-		public MUGPDAIFImportUI.clsIFImportUI.RENSAFENImageType m_eImageType = MUGPDAIFImportUI.clsIFImportUI.RENSAFENImageType.Bitmap;
+		public MUGPDAIFImportUI.clsIFImportUI.MUGPDAImageType m_eImageType = MUGPDAIFImportUI.clsIFImportUI.MUGPDAImageType.Bitmap;
 		public string m_sFinger;
 		public bool m_bCompress;
 
@@ -256,6 +256,7 @@ namespace IxveRex
 				btnAction.Enabled = true;
 				btnOK.Text = "OK";
 				btnCancel.Enabled = true;
+				cboFinger.Enabled = true;
 			}
 			catch (Exception oException)
 			{
@@ -371,6 +372,18 @@ namespace IxveRex
 				oCode.Code = "RL";
 				oCode.Description = "Right Little";
 				cCodes.Add(oCode);
+
+				// Only the codes among the first m_iNumLimitedFingers limited fingers are offered.
+				if (m_bLimitFingers)
+				{
+					ArrayList cLimited = new ArrayList();
+					foreach (clsCode oLimited in cCodes)
+					{
+						if (Array.IndexOf(m_sLimitedFingers, oLimited.Code, 0, m_iNumLimitedFingers) >= 0)
+							cLimited.Add(oLimited);
+					}
+					cCodes = cLimited;
+				}
 
 				String sError;
 				int iRet;
@@ -710,7 +723,7 @@ namespace IxveRex
 				m_oRENSAFENDisplayStatus.DisplayStatus(Text, "Processing Image");
 				// The BMP is always the source. Conversion writes m_sFileName plus the target
 				// extension.
-				iRetVal = oRENSAFENImageConvert.ConvertImage(m_sFileName + ".bmp", clsIFImportUI.RENSAFENImageType.Bitmap, m_eImageType, 0, 0, 0, 0, ref dRotateAngle);
+				iRetVal = oRENSAFENImageConvert.ConvertImage(m_sFileName + ".bmp", clsIFImportUI.MUGPDAImageType.Bitmap, m_eImageType, 0, 0, 0, 0, ref dRotateAngle);
 				if (iRetVal != 0)
 				{
 					m_oRENSAFENDisplayStatus.HideStatus();
@@ -901,7 +914,7 @@ namespace IxveRex
 			}
 			else
 			{
-				i_Ctrl.Image = i_Bitmap;
+				i_Ctrl.Image = new Bitmap(i_Bitmap);
 			}
 		}
 		#endregion Thread-safe drawing code
