@@ -492,9 +492,9 @@ namespace IxveRex
 
 		private void DoCapture()
 		{
-			// The event starts signalled, so the first capture runs at once. It is set again only
-			// at the end of this method, so a later capture waits here until an earlier one has
-			// reached that point.
+			// The event starts signalled, so the first capture runs at once. It is set again when
+			// a capture succeeds or fails, so a later capture waits here until an earlier one has
+			// ended.
 			m_FreeToOperate.WaitOne();
 			// This call blocks the capture thread while the scanner runs, and it calls
 			// CallbackFunc on this thread for each live frame.
@@ -515,6 +515,7 @@ namespace IxveRex
 				m_sLastError = "Capture Error (.EnrollImage): " + sErrMsg;
 				m_bError = true;
 				m_bLive = false;
+				m_FreeToOperate.Set();
 				return;
 			}
 
@@ -563,6 +564,7 @@ namespace IxveRex
 			{
 				MessageBox.Show(m_sLastError, Text);
 				lblStatus.Text = "";
+				EnableButtons();
 				return;
 			}
 

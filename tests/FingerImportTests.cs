@@ -109,6 +109,35 @@ namespace IxveRex.Tests
 		}
 
 		[Fact]
+		public void PrintCanBeRetakenAfterACaptureError()
+		{
+			clsIFImportUI oImport = NewImport(true);
+			string sSample = Environment.GetEnvironmentVariable("SCANNER_IMAGE");
+			string sPrint = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+			File.Copy(sSample, sPrint);
+			Environment.SetEnvironmentVariable("SCANNER_IMAGE", sPrint);
+			string sError = null;
+
+			Assert.True(Display(oImport,
+				On(Captured, (f, m) =>
+				{
+					File.Delete(sPrint);
+					Click(f, "btnAction");
+				}),
+				On((f, m) => m != null, (f, m) =>
+				{
+					sError = f.m_sLastError;
+					File.Copy(sSample, sPrint);
+					m.Close();
+				}),
+				On((f, m) => m == null && f.Controls["btnAction"].Enabled, (f, m) => Click(f, "btnAction")),
+				On(Captured, (f, m) => Click(f, "btnOK"))));
+
+			Assert.Equal("Capture Error (.EnrollImage): The fingerprint scanner was not found.", sError);
+			Assert.NotNull(oImport.ImageByteArray);
+		}
+
+		[Fact]
 		public void CancelWhileLiveClosesTheForm()
 		{
 			clsIFImportUI oImport = NewImport(true);
