@@ -193,13 +193,10 @@ namespace IxveRex
 		private void PlaceControls()
 		{
 			long lHeight;
-			long lWidth;
 			long lTop;
 
 			lHeight = ClientSize.Height;
-			lWidth = ClientSize.Width;
 			lTop = 0;
-			int iMenu = Width;
 
 			try
 			{
