@@ -407,11 +407,11 @@ namespace IxveRex
 
 				// The blank entry at index 0 means "no finger chosen". SaveFingerprint rejects an
 				// empty Code.
-				clsCode cBlank = new clsCode();
-				cBlank.C_ID = "";
-				cBlank.Code = "";
-				cBlank.Description = "";
-				oComboBox.Items.Add(cBlank);
+				clsCode oBlank = new clsCode();
+				oBlank.C_ID = "";
+				oBlank.Code = "";
+				oBlank.Description = "";
+				oComboBox.Items.Add(oBlank);
 
 				foreach (clsCode oCode in cCodes)
 				{
@@ -495,20 +495,20 @@ namespace IxveRex
 			m_FreeToOperate.WaitOne();
 			// This call blocks the capture thread while the scanner runs, and it calls
 			// CallbackFunc on this thread for each live frame.
-			Labcal.SDKInterop.EasyBiometry.ReturnValues resP32 = Labcal.SDKInterop.EasyBiometry.EnrollImage(out m_oBEUImage, Labcal.SDKInterop.EasyBiometry.FingerIDs.Unknown, m_oCallback, 0);
+			Labcal.SDKInterop.EasyBiometry.ReturnValues rRetEnroll = Labcal.SDKInterop.EasyBiometry.EnrollImage(out m_oBEUImage, Labcal.SDKInterop.EasyBiometry.FingerIDs.Unknown, m_oCallback, 0);
 
-			if (resP32 == Labcal.SDKInterop.EasyBiometry.ReturnValues.Aborted)
+			if (rRetEnroll == Labcal.SDKInterop.EasyBiometry.ReturnValues.Aborted)
 			{
 				m_bLive = false;
 				// don't do anything - the cancel button is running the finalize code
 				return;
 			}
 
-			if (resP32 != Labcal.SDKInterop.EasyBiometry.ReturnValues.Success)
+			if (rRetEnroll != Labcal.SDKInterop.EasyBiometry.ReturnValues.Success)
 			{
 				// This is an unexpected error.  The callback for capture... doesn't include logic for abort on quality error
 				string sErrMsg;
-				Labcal.SDKInterop.EasyBiometry.GetErrorMessage(resP32, out sErrMsg);
+				Labcal.SDKInterop.EasyBiometry.GetErrorMessage(rRetEnroll, out sErrMsg);
 				m_sLastError = "Capture Error (.EnrollImage): " + sErrMsg;
 				m_bError = true;
 				m_bLive = false;
